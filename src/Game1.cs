@@ -99,11 +99,9 @@ namespace WindowsGame1
              * 一個是利用滑鼠按下關閉鍵，另一個則是利用手把上的 beck 按鈕
              * 只要符合其中一個條件，都會呼叫 Exit() 函式來關閉視窗
              *  */
-            GamePadState padone = GamePad.GetState(PlayerIndex.One);
-            GamePadButtons buttons = padone.Buttons;
             // Back on the first gamepad ends the game; with no pad connected the state reads
             // released.
-            if (buttons.Back == ButtonState.Pressed)
+            if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
                 this.Exit();
             //以上是關閉程式的程式碼，其餘的遊戲邏輯判斷，請您自行撰寫
 
