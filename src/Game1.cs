@@ -60,10 +60,10 @@ namespace WindowsGame1
             // 宣告並利用 sprite batch 來顯示圖形
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
-            // 一次宣告七張圖，第一種利用逐步建構的方式
-            mySpriteTexture[0] = Content.Load<Texture2D>("D1");
             // Textures and positions share an index, so all seven slots must be filled before
             // Update or Draw reads a width.
+            // 一次宣告七張圖，第一種利用逐步建構的方式
+            mySpriteTexture[0] = Content.Load<Texture2D>("D1");
             mySpriteTexture[1] = Content.Load<Texture2D>("D2");
             mySpriteTexture[2] = Content.Load<Texture2D>("D3");
             mySpriteTexture[3] = Content.Load<Texture2D>("D4");
@@ -148,14 +148,14 @@ namespace WindowsGame1
                     //一但滑鼠按住且拉動，我們可以調整圖片的位置
                     if (newMouseState.LeftButton == ButtonState.Pressed)
                     {
+                        // Only runs while the button stays held after a press that landed on a
+                        // picture; a press on empty space leaves dragging false, so nothing
+                        // moves.
                         //但是首先需要先檢查圖片被選取到了
                         if (dragging == true)
                         {
                             //將按下的圖片座標以滑鼠座標減去原來座標距離差的位置作為修正
                             mySpritePos[drag_N].X = newMouseState.X - Dx;
-                            // Only runs while the button stays held after a press that landed on a
-                            // picture; a press on empty space leaves dragging false, so nothing
-                            // moves.
                             mySpritePos[drag_N].Y = newMouseState.Y - Dy;
                         }
                     }
